@@ -30,7 +30,7 @@ namespace Tekla.Common.Geometry.Shapes.Tools
 			List<TriangleMesh.SurfaceLine> surfaces = new List<TriangleMesh.SurfaceLine>();
 			List<TriangleMesh.Line> lines = new List<TriangleMesh.Line>();
 			List<TriangleMesh.Triangle> triangles = new List<TriangleMesh.Triangle>();
-			List<TriangleMesh.ReferenceLine> linesEntities = new List<TriangleMesh.ReferenceLine>();
+			List<TriangleMesh.ReferenceLine> referenceLines = new List<TriangleMesh.ReferenceLine>();
 
 			double smoothShareFactor = 0.0;
 			Dictionary<KeyValuePair<int, int>, int> cornerIndex = new Dictionary<KeyValuePair<int, int>, int>();
@@ -122,14 +122,14 @@ namespace Tekla.Common.Geometry.Shapes.Tools
 			foreach (Vector3 v in triangleNormals.Vertices)
 				normalsList.Add(new TriangleMesh.Normal((float)v.X, (float)v.Y, (float)v.Z));
 
-			return new TriangleMesh(reducePosition, normalsList, vertices, edges, surfaces, lines, corners, triangles, linesEntities, smoothShareFactor);
+			return new TriangleMesh(reducePosition, normalsList, vertices, edges, surfaces, lines, corners, triangles, referenceLines, smoothShareFactor);
 		}
 
-		private static void AddTessContour(LibTessDotNet.Tess tess, int[] face, FacetedBRep facetedBRep)
+		private static void AddTessContour(LibTessDotNet.Tess tess, int[] wire, FacetedBRep facetedBRep)
 		{
 			Vector3 reducePoint = facetedBRep.Vertices[0];
 			List<LibTessDotNet.ContourVertex> contourVertices = new List<LibTessDotNet.ContourVertex>();
-			foreach (int pointIndex in face)
+			foreach (int pointIndex in wire)
 			{
 				Vector3 v = facetedBRep.Vertices[pointIndex];
 				LibTessDotNet.Vec3 tessVec = new LibTessDotNet.Vec3() { X = (float)(v.X - reducePoint.X), Y = (float)(v.Y - reducePoint.Y), Z = (float)(v.Z - reducePoint.Z) };
@@ -139,11 +139,11 @@ namespace Tekla.Common.Geometry.Shapes.Tools
 			tess.AddContour(contourVertices.ToArray());
 		}
 
-		private static int GetCorner(int normalIndex, int pointIndex0, Dictionary<KeyValuePair<int, int>, int> cornerIndex, ref int cornerCounter)
+		private static int GetCorner(int normalIndex, int pointIndex, Dictionary<KeyValuePair<int, int>, int> cornerIndex, ref int cornerCounter)
 		{
 			// A corner is a (normal, vertex) pair, so a vertex shared by faces with different
 			// normals gets one corner per normal.
-			KeyValuePair<int, int> pair = new KeyValuePair<int, int>(normalIndex, pointIndex0);
+			KeyValuePair<int, int> pair = new KeyValuePair<int, int>(normalIndex, pointIndex);
 			int idx;
 			if (!cornerIndex.TryGetValue(pair, out idx))
 			{
