@@ -113,10 +113,7 @@ namespace Tekla.Common.Geometry.Shapes.Tools
 
 			TriangleMesh.Corner[] corners = new TriangleMesh.Corner[cornerIndex.Count];
 			foreach (KeyValuePair<KeyValuePair<int, int>, int> keyAndValue in cornerIndex)
-			{
-				int idx = keyAndValue.Value;
-				corners[idx] = new TriangleMesh.Corner((ushort)keyAndValue.Key.Key, (ushort)keyAndValue.Key.Value);
-			}
+				corners[keyAndValue.Value] = new TriangleMesh.Corner((ushort)keyAndValue.Key.Key, (ushort)keyAndValue.Key.Value);
 
 			List<TriangleMesh.Normal> normalsList = new List<TriangleMesh.Normal>();
 			foreach (Vector3 v in triangleNormals.Vertices)
